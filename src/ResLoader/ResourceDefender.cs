@@ -1,0 +1,6 @@
+namespace UnityCommon.ResLoader
+{
+    public class ResourceDefender
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace UnityCommon
+{
+    public interface IPool 
+    {
+        void Clear();
+    }
+
+    public interface IPoolObject 
+    {
+        void Free();
+    }
+}
