@@ -10,20 +10,8 @@ namespace UnityCommon.ResLoader
         public static string s_WWWLoaderTypeName = "WWWLoader";
     }
 
-    public class WWWLoader : LoaderBase
+    public partial class WWWLoader : LoaderBase
     {
-        private WWW m_www = null;
-        public WWWLoader() : base() {}
-        public WWW GetData()
-        {
-            return m_www;
-        }
-
-        public override void Init()
-        {
-            m_www = new WWW(m_urlOrPath);
-        }
-
         public override void Update()
         {
             if (!m_isDone)

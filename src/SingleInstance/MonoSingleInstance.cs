@@ -63,4 +63,25 @@ namespace UnityCommon.SingleInstance
             }
         }
     }
+
+    /// <summary>
+    /// Like MonoSingleInstance, and the object is kept across scene loads.
+    /// </summary>
+    public class MonoSingleInstanceDontDestroy<T> : MonoSingleInstance<T> where T : MonoBehaviour
+    {
+        public static new T GetInstance()
+        {
+            T t = MonoSingleInstance<T>.GetInstance();
+            DontDestroyOnLoad(t.gameObject);
+            return t;
+        }
+
+        public static new T instance
+        {
+            get
+            {
+                return GetInstance();
+            }
+        }
+    }
 }

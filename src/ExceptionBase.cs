@@ -1,0 +1,9 @@
+namespace UnityCommon
+{
+    public class ExceptionBase : System.Exception
+    {
+        public ExceptionBase(string message) : base(message)
+        {
+        }
+    }
+}
