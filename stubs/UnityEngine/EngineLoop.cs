@@ -12,9 +12,9 @@ namespace UnityEngine
         /// <summary>
         /// Seconds on the loop's clock; each frame moves it by 0.02.
         /// </summary>
-        public static float time { get; private set; }
+        internal static float time { get; private set; }
 
-        public static int frameCount { get; private set; }
+        internal static int frameCount { get; private set; }
 
         /// <summary>
         /// One frame: FixedUpdate, then Update, on every MonoBehaviour alive when the frame starts

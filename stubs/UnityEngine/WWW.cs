@@ -21,7 +21,6 @@ namespace UnityEngine
         /// </summary>
         public WWW(string url)
         {
-            this.url = url;
             if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
                 m_task = s_client.GetByteArrayAsync(url);
@@ -44,8 +43,6 @@ namespace UnityEngine
             }
             return "/" + Uri.UnescapeDataString(url.Substring("file://".Length)).TrimStart('/');
         }
-
-        public string url { get; private set; }
 
         public bool isDone
         {
