@@ -63,7 +63,11 @@ namespace UnityCommon.AudioPlay
                 {
                     foreach(KeyValuePair<string,AudioPlayer> tPair in m_data)
                     {
-                        GameObject.DestroyImmediate(tPair.Value.gameObject);
+                        // A player destroyed with its parent object is only dropped from the list.
+                        if(tPair.Value != null)
+                        {
+                            GameObject.DestroyImmediate(tPair.Value.gameObject);
+                        }
                     }
                     m_data.Clear();
 
@@ -138,7 +142,10 @@ namespace UnityCommon.AudioPlay
                 {
                     if(string.Equals(player.m_resourceName,name))
                     {
-                        SFXPlayer.DestroyImmediate(player.gameObject);
+                        if(player != null)
+                        {
+                            SFXPlayer.DestroyImmediate(player.gameObject);
+                        }
                         m_sfx.Remove(player);
                         break;
                     }
@@ -154,7 +161,7 @@ namespace UnityCommon.AudioPlay
         /// </summary>
         public void Pause()
         {
-            if(m_data.ContainsKey(m_playMusicName))
+            if(m_data.ContainsKey(m_playMusicName) && m_data[m_playMusicName] != null)
             {
                 m_data[m_playMusicName].Pause();
             }
@@ -177,8 +184,11 @@ namespace UnityCommon.AudioPlay
             AudioPlayer t = null;
             if(m_data.TryGetValue(name,out t))
             {
-                t.Pause();
-                GameObject.DestroyImmediate(t.gameObject);
+                if(t != null)
+                {
+                    t.Pause();
+                    GameObject.DestroyImmediate(t.gameObject);
+                }
                 m_data.Remove(name);
             }
         }
@@ -187,7 +197,10 @@ namespace UnityCommon.AudioPlay
         {
             foreach(KeyValuePair<string,AudioPlayer> tPair in m_data)
             {
-                GameObject.DestroyImmediate(tPair.Value.gameObject);
+                if(tPair.Value != null)
+                {
+                    GameObject.DestroyImmediate(tPair.Value.gameObject);
+                }
             }
             m_data.Clear();
         }
@@ -196,7 +209,10 @@ namespace UnityCommon.AudioPlay
         {
             foreach(var tValue in m_sfx)
             {
-                GameObject.DestroyImmediate(tValue.gameObject);
+                if(tValue != null)
+                {
+                    GameObject.DestroyImmediate(tValue.gameObject);
+                }
             }
             m_sfx.Clear();
         }

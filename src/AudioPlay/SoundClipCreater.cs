@@ -62,10 +62,13 @@ namespace UnityCommon.AudioPlay
                 return;
             }
             WWW www = creater.GetLoader().GetData();
-            // A missing web clip returns without calling the callback, so the caller never gets a
-            // false result here.
+            // Web data that is no clip reports failure through the callback.
             if(www.audioClip == null)
             {
+                if(m_action != null)
+                {
+                    m_action(false);
+                }
                 return;
             }
             m_clip = www.audioClip;

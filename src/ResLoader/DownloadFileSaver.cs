@@ -18,12 +18,14 @@ namespace UnityCommon.ResLoader
             {
                 // OpenOrCreate does not empty an existing file, so SetLength after the write cuts
                 // off leftover bytes from a longer old file.
-                System.IO.FileStream t = new System.IO.FileStream(path,System.IO.FileMode.OpenOrCreate);
-                UnityEngine.WWW tData = m_loader.GetData();
-                t.Seek(0,System.IO.SeekOrigin.Begin);
-                t.Write(tData.bytes,0,tData.bytes.Length);
-                t.SetLength(tData.bytes.Length);
-                t.Close();
+                using (System.IO.FileStream t = new System.IO.FileStream(path,System.IO.FileMode.OpenOrCreate))
+                {
+                    UnityEngine.WWW tData = m_loader.GetData();
+                    t.Seek(0,System.IO.SeekOrigin.Begin);
+                    t.Write(tData.bytes,0,tData.bytes.Length);
+                    t.SetLength(tData.bytes.Length);
+                    t.Close();
+                }
             }
             catch(System.Exception ex)
             {
@@ -56,13 +58,13 @@ namespace UnityCommon.ResLoader
         }
 
         /// <summary>
-        /// Fraction from 0 to 1, for example 512 of 2048 bytes gives 0.25; size may be 0 before the
-        /// header arrives.
+        /// Fraction from 0 to 1, for example 512 of 2048 bytes gives 0.25; 0 while the size is
+        /// still 0.
         /// </summary>
         public float GetDownloadPer()
         {
             UnityEngine.WWW tData = m_loader.GetData();
-            if(tData != null && tData.error == null)
+            if(tData != null && tData.error == null && tData.size > 0)
             {
                 return (tData.bytesDownloaded * 1.0f / tData.size);
             }

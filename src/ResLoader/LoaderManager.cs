@@ -24,11 +24,12 @@ namespace UnityCommon.ResLoader
         public U AddLoader<U>(string url,LoaderRequirement<U>.LoaderSuccess success,LoaderRequirement<U>.LoaderError error,object obj) where U : LoaderBase,new()
         {
             LoaderWorker<U> worker = null;
-            if (m_table.ContainsKey(url))
+            // A worker asked for earlier this frame still waits in m_willAdd and is shared too.
+            if (m_table.ContainsKey(url) || m_willAdd.ContainsKey(url))
             {
                 // When the same URL is asked for with a different loader type, the cast gives
                 // null.
-                worker = m_table[url] as LoaderWorker<U>;
+                worker = (m_table[url] ?? m_willAdd[url]) as LoaderWorker<U>;
                 worker.AddCreater(success,error,obj);
             }
             else

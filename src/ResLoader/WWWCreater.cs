@@ -18,15 +18,15 @@ namespace UnityCommon.ResLoader
             {
                 // The bundle's main asset is tried first, then the given name, then the whole
                 // bundle.
-                if (m_loader.GetData().assetBundle.mainAsset.GetType() == typeof(GameObject))//如果是游戏对象
+                if (m_loader.GetData().assetBundle.mainAsset != null && m_loader.GetData().assetBundle.mainAsset.GetType() == typeof(GameObject))//如果是游戏对象
                 {
                     m_o = m_loader.GetData().assetBundle.mainAsset;
                 }
                 else //只有通过名字得到相应的游戏对象
                 {
                     var tTemp = m_loader.GetData().assetBundle.Load(name);
-                    DebugHelper.LogError(DebugTypeEnum.ResourseLog,"o " + tTemp.GetType());
-                    if (tTemp.GetType() == typeof(GameObject))
+                    DebugHelper.LogError(DebugTypeEnum.ResourseLog,"o " + (tTemp != null ? tTemp.GetType().ToString() : "null"));
+                    if (tTemp != null && tTemp.GetType() == typeof(GameObject))
                     {
                         m_o = tTemp;
                     }

@@ -168,9 +168,19 @@ namespace UnityEngine
 
         internal GameObject m_gameObject;
 
+        /// <summary>
+        /// As in Unity, a destroyed component can't be asked for its object.
+        /// </summary>
         public GameObject gameObject
         {
-            get { return m_gameObject; }
+            get
+            {
+                if (m_destroyed)
+                {
+                    throw new InvalidOperationException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+                }
+                return m_gameObject;
+            }
         }
 
         public Transform transform

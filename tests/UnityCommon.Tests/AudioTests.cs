@@ -149,6 +149,10 @@ namespace UnityCommon.Tests
             m_audio.ClearSFX();
             Assert.Empty(Sources<SFXPlayer>());
 
+            GameObject parent = new GameObject();
+            m_audio.PlaySFX("long", parent);
+            m_audio.PlayMusic("short", parent);
+            Object.DestroyImmediate(parent);
             m_audio.PlaySFX("long");
             m_audio.PlayMusic("long");
             m_audio.Clear();

@@ -20,7 +20,10 @@ namespace UnityCommon.Tests
         {
             foreach (Component component in UnityEngine.Object.FindObjectsOfType<Component>())
             {
-                UnityEngine.Object.DestroyImmediate(component.gameObject);
+                if (component != null)
+                {
+                    UnityEngine.Object.DestroyImmediate(component.gameObject);
+                }
             }
             m_root = Path.Combine(Path.GetTempPath(), "UnityCommon.Tests", Guid.NewGuid().ToString("N"));
             Application.dataPath = m_root;

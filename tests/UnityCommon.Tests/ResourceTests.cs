@@ -46,6 +46,7 @@ namespace UnityCommon.Tests
             ResourceSystem.s_InitSteam = true;
             bool? reported = null;
 
+            ResourceSystem.Init(null);
             Assert.True(ResourceSystem.Init(ok => reported = ok));
             Assert.Null(reported);
             Run(() => reported != null);
@@ -101,6 +102,8 @@ namespace UnityCommon.Tests
             Assert.Equal("ship(Clone)", Load<WWWCreater, WWWLoader>(byMain).GetGameObject("any").name);
             Assert.Equal("ship(Clone)", Load<WWWCreater, WWWLoader>(byName).GetGameObject("ship").name);
             Assert.Equal("ship(Clone)", Load<WWWCreater, WWWLoader>(byWhole).GetGameObject("other").name);
+            Assert.Equal("ship(Clone)", Load<WWWCreater, WWWLoader>(Bundle("unnamed.zip", "note.txt", "ship.prefab")).GetGameObject("none").name);
+            Assert.Null(Load<WWWCreater, WWWLoader>(Bundle("empty.zip")).GetGameObject("ship"));
         }
 
         [Fact]
@@ -108,10 +111,14 @@ namespace UnityCommon.Tests
         {
             File.WriteAllBytes(Persistent("source.bin"), new byte[] { 1, 2, 3 });
             File.WriteAllBytes(Persistent("copy.bin"), new byte[10]);
+            File.WriteAllBytes(Persistent("empty.bin"), new byte[0]);
             string url = "file://" + Persistent("source.bin");
             string reported = null;
             byte[] written = null;
             DownloadWork work = null;
+            DownloadWork empty = null;
+            float? emptyPer = null;
+            empty = new DownloadWork("file://" + Persistent("empty.bin"), Persistent("empty.copy"), u => emptyPer = empty.GetLoader().GetDownloadPer());
 
             work = new DownloadWork(url, Persistent("copy.bin"), u =>
             {
@@ -120,10 +127,11 @@ namespace UnityCommon.Tests
                 Assert.Equal(3, work.GetLoader().GetSize());
                 Assert.Equal(1f, work.GetLoader().GetDownloadPer());
             });
-            Run(() => reported != null);
+            Run(() => reported != null && emptyPer != null);
 
             Assert.Equal(url, reported);
             Assert.Equal(new byte[] { 1, 2, 3 }, written);
+            Assert.Equal(0f, emptyPer);
         }
 
         [Fact]
