@@ -119,7 +119,7 @@ namespace UnityCommon.ResLoader
                 m_data.Add(head, new ResourceFileInfo(value, type));
             }
 
-            // When the downloaded list is enabled, success is reported later by WWWSus or
+            // When the downloaded list is enabled, success is reported later by WWWSuccess or
             // WWWError, after the merge.
             if (!ResourceSystem.s_InitSteam && m_callback != null)
             {
@@ -130,15 +130,15 @@ namespace UnityCommon.ResLoader
         }
 		
         /// <summary>
-        /// The outcome arrives through WWWSus or WWWError, so this always returns true.
+        /// The outcome arrives through WWWSuccess or WWWError, so this always returns true.
         /// </summary>
         public static bool InitSteam()
         {
-            ResourceSystem.CreateResource<WWWCreater, WWWLoader>("file:///" + Application.persistentDataPath + "/ResourcePathList.xml", WWWSus, WWWError, "ResourcePathList");
+            ResourceSystem.CreateResource<WWWCreater, WWWLoader>("file:///" + Application.persistentDataPath + "/ResourcePathList.xml", WWWSuccess, WWWError, "ResourcePathList");
             return true;
         }
 
-        static void WWWSus(WWWCreater creater,object o)
+        static void WWWSuccess(WWWCreater creater,object o)
         {
             StringReader sr = new StringReader(creater.GetLoader().GetData().text);
             XmlDocument doc = new XmlDocument();

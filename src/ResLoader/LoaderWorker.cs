@@ -10,7 +10,7 @@ namespace UnityCommon.ResLoader
     {
         private U m_loader = null;
 
-        private ArrayList m_RequiremengtList;
+        private ArrayList m_requirementList;
 
         private Dictionary<string, DataCreaterBase<U>> m_creater;
  
@@ -23,15 +23,15 @@ namespace UnityCommon.ResLoader
             m_loader.SetUrlOrPath(url);
             m_loader.Init();
 
-            m_RequiremengtList = new ArrayList();
+            m_requirementList = new ArrayList();
             m_creater = new Dictionary<string, DataCreaterBase<U>>();
         }
 
         public void AddCreater(LoaderRequirement<U>.LoaderSuccess success, LoaderRequirement<U>.LoaderError error,object obj = null)
         {
-            if (m_RequiremengtList != null)
+            if (m_requirementList != null)
             {
-                m_RequiremengtList.Add(new LoaderRequirement<U>(success, error, obj));
+                m_requirementList.Add(new LoaderRequirement<U>(success, error, obj));
             }
         }
 
@@ -53,31 +53,31 @@ namespace UnityCommon.ResLoader
                     return;
                 }
 
-                if (m_RequiremengtList.Count > 0)
+                if (m_requirementList.Count > 0)
                 {
                     // Error is checked before done; requirements added after the results were sent
                     // are served on the next Work call.
                     if(m_loader.IsError())
                     {
-                        int tCount = m_RequiremengtList.Count;
+                        int tCount = m_requirementList.Count;
                         for(int i = 0;i < tCount;i++)
 			            {
-                            IRequirement tRequiremengt = m_RequiremengtList[i] as IRequirement;
-                            tRequiremengt.DoError();
+                            IRequirement tRequirement = m_requirementList[i] as IRequirement;
+                            tRequirement.DoError();
                         }
                         // The list is cleared so each requirement gets its callback only once.
-                        m_RequiremengtList.Clear();
+                        m_requirementList.Clear();
                         m_isDone = true;
                     }
 				    else if(m_loader.IsDone())
 				    {
-                        int tCount = m_RequiremengtList.Count;
+                        int tCount = m_requirementList.Count;
                         for (int i = 0; i < tCount; i++)
                         {
-                            IRequirement tRequiremengt = m_RequiremengtList[i] as IRequirement;
-                            tRequiremengt.DoSuccess();
+                            IRequirement tRequirement = m_requirementList[i] as IRequirement;
+                            tRequirement.DoSuccess();
                         }
-                        m_RequiremengtList.Clear();
+                        m_requirementList.Clear();
                         m_isDone = true;
 				    }
                 }
