@@ -48,8 +48,7 @@ namespace UnityCommon
             List<string> outPath = new List<string>();
             foreach (string path in dirs)
             {
-                var files = Directory.GetFiles(path);
-                foreach (var file in files)
+                foreach (var file in Directory.GetFiles(path))
                 {
                     outPath.Add(file);
                 }
@@ -98,8 +97,7 @@ namespace UnityCommon
         /// </summary>
         public static void CreatePathHaveFileName(string path)
         {
-            char[] cs = { '/' };
-            string[] paths = path.Split(cs);
+            string[] paths = path.Split('/');
 
             string newPath = "";
             for (int i = 0; i < paths.Length - 1; i++)

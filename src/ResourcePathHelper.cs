@@ -33,10 +33,10 @@ namespace UnityCommon
             {
                 switch (m_loaderType)
                 {
-                    case global::UnityCommon.ResLoader.ResourceType.Type_Resource:
+                    case ResLoader.ResourceType.Type_Resource:
                         return m_path;
-                    case global::UnityCommon.ResLoader.ResourceType.Type_Stream:
-                    case global::UnityCommon.ResLoader.ResourceType.Type_Download:
+                    case ResLoader.ResourceType.Type_Stream:
+                    case ResLoader.ResourceType.Type_Download:
                         return "file:///" + Application.persistentDataPath + "/" + m_path;
                     default:
                         return m_path;

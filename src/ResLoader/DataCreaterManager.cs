@@ -31,7 +31,7 @@ namespace UnityCommon.ResLoader
             {
                 t = new T();
                 t.Init(path);
-                (t as DataCreaterBase<U>).CreaterLoader();
+                t.CreaterLoader();
                 m_table.Add(path, t);
             }
             // The callback is queued, so even a creater that has already finished calls it on the
@@ -44,8 +44,7 @@ namespace UnityCommon.ResLoader
         {
             if(m_table.ContainsKey(path))
             {
-				IDataCreaterBase tBase = m_table[path];
-				tBase.Release();
+				m_table[path].Release();
                 m_table.Remove(path);
 				DebugHelper.Log(DebugTypeEnum.ResourseLog,"remove resource name is = ; " + path);
             }

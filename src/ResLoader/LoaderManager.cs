@@ -61,8 +61,7 @@ namespace UnityCommon.ResLoader
             foreach (DictionaryEntry tPair in m_table)
             {
                 IWorkBase tWorkBase = tPair.Value as IWorkBase;
-                int tCount = tWorkBase.GetCount();
-                if(tCount == 0)
+                if(tWorkBase.GetCount() == 0)
                 {
                     tWorkBase.NoUse();
                     DebugHelper.Log(DebugTypeEnum.ResourseLog,"remove loader");

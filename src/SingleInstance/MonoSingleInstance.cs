@@ -20,7 +20,7 @@ namespace UnityCommon.SingleInstance
             {
                 GameObject newObj = new GameObject();
                 s_instance = newObj.AddComponent<T>();
-                newObj.name = typeof(T).Name.ToString();
+                newObj.name = typeof(T).Name;
             }
             return s_instance;
         }
