@@ -62,16 +62,8 @@ namespace UnityCommon.AudioPlay
                 return;
             }
             WWW www = creater.GetLoader().GetData();
-            // Web data that is no clip reports failure through the callback.
-            if(www.audioClip == null)
-            {
-                if(m_action != null)
-                {
-                    m_action(false);
-                }
-                return;
-            }
             m_clip = www.audioClip;
+            // Web data that is no clip reports failure through the callback.
             if(m_clip == null)
             {
                 if(m_action != null)
